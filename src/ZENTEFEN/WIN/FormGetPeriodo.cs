@@ -101,7 +101,6 @@ namespace ZENTEFEN.WIN
 			dtmEnd.MinDate=new System.DateTime(2000,1,1);
 			dtmPers.Value=setupDate;
 			dtmEnd.Value=setupDate;
-			btnOk.DialogResult=DialogResult.OK;
 			btnAnnulla.DialogResult=DialogResult.Cancel;
             this.BackColor = uc.SfondoFinestra.Colore;
             btnAnnuale.BackColor = uc.SfondoPulsante.Colore;
@@ -548,9 +547,10 @@ namespace ZENTEFEN.WIN
 						break;
 				}
 			}
-			// Close is always called; FormClosing cancels it while nonChiudere is set, keeping the
+			// OK is set here, after the checks, and not on the button, which would close the dialog
+			// before them under Mono; FormClosing cancels it while nonChiudere is set, keeping the
 			// dialog open after a warning.
-			this.Close();					
+			this.DialogResult=DialogResult.OK;
 		}
 
 		private void FormGetPeriodo_FormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
