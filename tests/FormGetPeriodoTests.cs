@@ -186,4 +186,26 @@ public class FormGetPeriodoTests
 		Assert.Equal(new DateTime(Anno - 1, 3, 1), richieste[richieste.Count - 1]);
 		Assert.Equal(new DateTime(Anno - 1, 3, 1), form.DataSelez.DtInizio);
 	}
+
+	[Fact]
+	public void CifreDigitate_ContateDaZero_FinoAlClicSullaFineCheFermaIlConteggio()
+	{
+		const System.Reflection.BindingFlags protetto = System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance;
+		int pers = 0, end = 0;
+		Nuovo(tipo_periodo.mag_att);
+		Mostra(() =>
+		{
+			Premi("btnLibero");
+			ZENTEFENDateTimePicker dtmPers = C<ZENTEFENDateTimePicker>("dtmPers"), dtmEnd = C<ZENTEFENDateTimePicker>("dtmEnd");
+			typeof(Control).GetMethod("OnKeyDown", protetto).Invoke(dtmPers, new object[] { new KeyEventArgs(Keys.D1) });
+			typeof(Control).GetMethod("OnMouseDown", protetto).Invoke(dtmEnd, new object[] { new MouseEventArgs(MouseButtons.Left, 1, 5, 5, 0) });
+			typeof(Control).GetMethod("OnKeyDown", protetto).Invoke(dtmEnd, new object[] { new KeyEventArgs(Keys.D1) });
+			pers = dtmPers.NumKeyPressed;
+			end = dtmEnd.NumKeyPressed;
+			Premi("btnAnnulla");
+		});
+
+		Assert.Equal(1, pers);
+		Assert.Equal(-1, end);
+	}
 }
