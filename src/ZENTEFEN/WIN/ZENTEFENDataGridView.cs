@@ -88,6 +88,26 @@ namespace ZENTEFEN.WIN
 			e.Handled = true;
 			base.OnSortCompare(e);
 		}
+		/// <summary>
+		/// Mono's column sort never calls OnSortCompare, so the order is worked out here through
+		/// it, as the grid does on .NET, and applied with RowComparer. The new row stays last.
+		/// </summary>
+		public override void Sort(DataGridViewColumn dataGridViewColumn, ListSortDirection direction)
+		{
+			List<DataGridViewRow> righe = new List<DataGridViewRow>();
+			foreach (DataGridViewRow r in Rows)
+				if (!r.IsNewRow) righe.Add(r);
+			int verso = direction == ListSortDirection.Ascending ? 1 : -1;
+			righe.Sort(delegate(DataGridViewRow r1, DataGridViewRow r2)
+			{
+				DataGridViewSortCompareEventArgs e = new DataGridViewSortCompareEventArgs(dataGridViewColumn,
+					r1.Cells[dataGridViewColumn.Index].Value, r2.Cells[dataGridViewColumn.Index].Value, r1.Index, r2.Index);
+				OnSortCompare(e);
+				return e.SortResult * verso;
+			});
+			if (NewRowIndex >= 0) righe.Add(Rows[NewRowIndex]);
+			Sort(new RowComparer(righe));
+		}
 		private static void confronta_celle(DataGridViewSortCompareEventArgs e, cellData cd1, cellData cd2)
 		{
 			switch (cd1.Tipo)
