@@ -22,14 +22,6 @@ public class GridTests : IDisposable
 		form.Dispose();
 	}
 
-	// Colonne: ognuna col tipo di cellData indicato, 0 per nessun cellData; in fondo REORDER.
-	void Colonne(params char[] tipi)
-	{
-		foreach (char t in tipi)
-			grid.Columns.Add("c" + grid.Columns.Count, "Valore");
-		grid.Columns.Add("r", "REORDER");
-	}
-
 	void Riga(int? tagRiga, int livello, params object[] valori)
 	{
 		int i = grid.Rows.Add(valori.Concat(new object[] { grid.Rows.Count + 1 }).ToArray());
@@ -47,11 +39,12 @@ public class GridTests : IDisposable
 		}
 	}
 
+	// Una colonna per tipo di cellData (0: nessun cellData), nel Tag della colonna; in fondo REORDER.
 	void Tipi(params char[] tipi)
 	{
-		Colonne(tipi);
-		for (int c = 0; c < tipi.Length; c++)
-			grid.Columns[c].Tag = tipi[c];
+		foreach (char t in tipi)
+			grid.Columns[grid.Columns.Add("c" + grid.Columns.Count, "Valore")].Tag = t;
+		grid.Columns.Add("r", "REORDER");
 	}
 
 	string Ordine(int colonna)

@@ -22,8 +22,7 @@ namespace ZENTEFEN.WIN
 		/// </summary>
 		public static void string_to_bytearray(string testo, ref byte[] campo)
 		{
-			byte[] nuovo = Encoding.ASCII.GetBytes(testo.PadRight(campo.Length).Substring(0, campo.Length));
-			campo = nuovo;
+			campo = Encoding.ASCII.GetBytes(testo.PadRight(campo.Length).Substring(0, campo.Length));
 		}
 
 		public static object byte_to_struct(byte[] dati, Type tipo)
