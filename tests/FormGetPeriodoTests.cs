@@ -73,7 +73,7 @@ public class FormGetPeriodoTests
 	}
 
 	[Fact]
-	public void Mensile_MeseEAnnoScelti_OkRestituiscePrimoDelMese()
+	public void Mensile_MeseEAnnoScelti_OkRestituisceIlMeseIntero()
 	{
 		Nuovo(tipo_periodo.attivo);
 		DialogResult esito = Mostra(() => { Premi("btnMensile"); Scegli("rdbMonth3", "rdbYear5"); Premi("btnOk"); });
@@ -82,7 +82,7 @@ public class FormGetPeriodoTests
 		Assert.False(form.BtnAnnullaPremuto);
 		Assert.Equal(GesData.periodi.mensile, form.DataSelez.Periodo);
 		Assert.Equal(new DateTime(Anno - 1, 3, 1), form.DataSelez.DtInizio);
-		Assert.Equal(new DateTime(Anno - 1, 3, 1), form.DataSelez.DtFine);
+		Assert.Equal(new DateTime(Anno - 1, 3, 31), form.DataSelez.DtFine);
 	}
 
 	[Fact]

@@ -532,8 +532,8 @@ namespace ZENTEFEN.WIN
 						DataSelez.DtFine = new System.DateTime(DataSelez.DtInizio.Year,12,31);
 						break;
 					case GesData.periodi.mensile:
-						// Monthly: DtFine equals the first of the start month, a single month.
-						DataSelez.DtFine 	= new System.DateTime(DataSelez.DtInizio.Year,DataSelez.DtInizio.Month,1);
+						// Monthly: DtFine becomes the last day of the start month.
+						DataSelez.DtFine 	= new System.DateTime(DataSelez.DtInizio.Year,DataSelez.DtInizio.Month,System.DateTime.DaysInMonth(DataSelez.DtInizio.Year,DataSelez.DtInizio.Month));
 						break;
 					case GesData.periodi.libero_meseanno:
 
