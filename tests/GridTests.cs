@@ -77,17 +77,19 @@ public class GridTests : IDisposable
 	}
 
 	[Fact]
-	public void Confronto_DateDdMMyy_TestoENumeriSenzaCellData()
+	public void Confronto_DateDdMMyyECellaVuota_TestoENumeriSenzaCellData()
 	{
 		Tipi('c', (char)0);
 		Riga(null, 1, "05/03/25", "9%");
 		Riga(null, 1, "12/01/24", "10%");
+		Riga(null, 1, "", "1%");
+		grid.Rows[2].Cells[0].Value = null;
 		Riga(null, 1, "28/02/24", "2%");
 
 		Clic(0);
-		Assert.Equal("05/03/25,28/02/24,12/01/24", Ordine(0));
+		Assert.Equal("05/03/25,28/02/24,12/01/24,", Ordine(0));
 		Clic(1);
-		Assert.Equal("10%,9%,2%", Ordine(1));
+		Assert.Equal("10%,9%,2%,1%", Ordine(1));
 	}
 
 	[Fact]

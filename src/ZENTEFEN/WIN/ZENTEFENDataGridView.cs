@@ -25,8 +25,7 @@ namespace ZENTEFEN.WIN
 			base.OnColumnAdded(e);
 		}
 		/// <summary>
-		/// Keeps the rows in the order they were inserted, matched by index to the grid's row
-		/// positions.
+		/// Keeps the rows in the order they were inserted.
 		/// </summary>
 		List<DataGridViewRow> lstOrigRow = new List<DataGridViewRow>();
 		protected override void OnRowsAdded(DataGridViewRowsAddedEventArgs e)
@@ -40,11 +39,10 @@ namespace ZENTEFEN.WIN
 		protected override void OnRowsRemoved(DataGridViewRowsRemovedEventArgs e)
 		{
 			List<DataGridViewRow> lstToRemove = new List<DataGridViewRow>();
-			for (int i = e.RowIndex; i < e.RowIndex + e.RowCount; i++)
+			foreach (DataGridViewRow r in lstOrigRow)
 			{
-				// Looks up by index, which assumes this list still lines up with the grid's rows;
-				// if a sort has moved them, the wrong row objects can be removed.
-				lstToRemove.Add(lstOrigRow[i]);
+				// The removed rows are those no longer in the grid, wherever a sort has moved them.
+				if (!Rows.Contains(r)) lstToRemove.Add(r);
 			}
 			foreach (DataGridViewRow r in lstToRemove)
 			{
@@ -117,9 +115,9 @@ namespace ZENTEFEN.WIN
 					DateTime dt1;
 					DateTime dt2;
 					// Dates in dd/MM/yy form, e.g. 05/03/24 before 12/01/25, are compared as dates
-					// only when both parse; otherwise the text is compared.
-					if (e.CellValue1.ToString().Contains("/") &&
-						e.CellValue2.ToString().Contains("/") &&
+					// only when both parse; otherwise the text is compared, an empty cell as "".
+					if (Convert.ToString(e.CellValue1).Contains("/") &&
+						Convert.ToString(e.CellValue2).Contains("/") &&
 						DateTime.TryParseExact(e.CellValue1.ToString().Trim(), "dd/MM/yy", null, System.Globalization.DateTimeStyles.None, out dt1) &&
 						DateTime.TryParseExact(e.CellValue2.ToString().Trim(), "dd/MM/yy", null, System.Globalization.DateTimeStyles.None, out dt2))
 					{
@@ -127,7 +125,7 @@ namespace ZENTEFEN.WIN
 					}
 					else
 					{
-						e.SortResult = String.Compare(e.CellValue1.ToString(), e.CellValue2.ToString());
+						e.SortResult = String.Compare(Convert.ToString(e.CellValue1), Convert.ToString(e.CellValue2));
 					}
 					break;
 				case '%':
@@ -137,17 +135,17 @@ namespace ZENTEFEN.WIN
 					break;
 				case 'g':
 				case 't':
-					// Both values must be Bitmaps. If either Tag is null, SortResult is left
-					// unchanged.
+					// Both values must be Bitmaps. If either image or Tag is null, SortResult is
+					// left unchanged.
 					Bitmap img1 = (Bitmap)e.CellValue1;
 					Bitmap img2 = (Bitmap)e.CellValue2;
-					if (img1.Tag != null && img2.Tag != null)
+					if (img1 != null && img2 != null && img1.Tag != null && img2.Tag != null)
 					{
 						e.SortResult = string.Compare(img1.Tag.ToString(), img2.Tag.ToString());
 					}
 					break;
 				default:
-					e.SortResult = String.Compare(e.CellValue1.ToString(), e.CellValue2.ToString());
+					e.SortResult = String.Compare(Convert.ToString(e.CellValue1), Convert.ToString(e.CellValue2));
 					break;
 			}
 		}
