@@ -58,6 +58,11 @@ public class SettingsTests
 		Assert.Same(piccola, win_util.ResizeImage(piccola, new Size(100, 100)));
 		Bitmap ritaglio = win_util.CropBitmap(new Bitmap(100, 80), new Rectangle(10, 10, 30, 20));
 		Assert.Equal(new Size(30, 20), ritaglio.Size);
+		MemoryStream png = new MemoryStream();
+		new Bitmap(100, 80).Save(png, System.Drawing.Imaging.ImageFormat.Png);
+		ritaglio = win_util.CropBitmap(new Bitmap(png), new Rectangle(10, 10, 30, 20));
+		Assert.Equal(System.Drawing.Imaging.ImageFormat.Png, ritaglio.RawFormat);
+		Assert.Equal(new Size(30, 20), ritaglio.Size);
 
 		Size standard = new Size(800, 600), attuale = new Size(1600, 1200);
 		Point convertito = win_util.ConvertPoint(new Point(300, 200), standard, attuale);

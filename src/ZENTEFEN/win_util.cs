@@ -50,11 +50,16 @@ namespace ZENTEFEN {
     public static Image ResizeImage(Image source, Size maxSize) {
       int width = maxSize.Width;
       int height = maxSize.Height;
+      Image original = source;
       if (source.Width > width) {
         source = new Bitmap(source, new Size(width, (int)Math.Round(((float)source.Height * width / source.Width), 0)));
       }
       if (source.Height > height) {
-        return new Bitmap(source, new Size((int)Math.Round(((source.Width * height) / (float)source.Height), 0), height));
+        Bitmap ret = new Bitmap(source, new Size((int)Math.Round(((source.Width * height) / (float)source.Height), 0), height));
+        // The first resize is only a step here; the caller's image is left alone.
+        if (source != original)
+          source.Dispose();
+        return ret;
       } else {
         return source;
       }
@@ -216,7 +221,8 @@ namespace ZENTEFEN {
               GraphicsUnit.Pixel);
       graphics.Dispose();
 
-      return ConvertBitmap(tempBmp, inputBmp.RawFormat);
+      using (tempBmp)
+        return ConvertBitmap(tempBmp, inputBmp.RawFormat);
     }
 
     public static Bitmap ConvertBitmap(Bitmap inputBmp, ImageFormat destFormat) {
@@ -226,6 +232,7 @@ namespace ZENTEFEN {
       else {
         Stream inStream = new MemoryStream();
         inputBmp.Save(inStream, destFormat);
+        inStream.Position = 0;
         Bitmap bmp = new Bitmap(inStream);
         return bmp;
       }
