@@ -132,14 +132,15 @@ namespace ZENTEFEN.WIN
         public static ZENTEFENColors Load(string fileName)
         {
             // A missing file gives null rather than an empty list, so callers must check for it; a
-            // malformed file throws from Deserialize.
+            // malformed file throws from Deserialize, after the file is closed.
             if (File.Exists(fileName))
             {
                 XmlSerializer XS = new XmlSerializer(typeof(ZENTEFEN.WIN.ZENTEFENColors));
-                TextReader TW = new StreamReader(fileName);
-                ZENTEFENColors newCLs = (ZENTEFENColors)XS.Deserialize(TW);
-                TW.Close();
-                return newCLs;
+                using (TextReader TW = new StreamReader(fileName))
+                {
+                    ZENTEFENColors newCLs = (ZENTEFENColors)XS.Deserialize(TW);
+                    return newCLs;
+                }
             }
             return null;
         }
@@ -220,10 +221,11 @@ namespace ZENTEFEN.WIN
             if (File.Exists(fileName))
             {
                 XmlSerializer XS = new XmlSerializer(typeof(ZENTEFEN.WIN.ZENTEFENColor));
-                TextReader TW = new StreamReader(fileName);
-                ZENTEFENColor newUC = (ZENTEFENColor)XS.Deserialize(TW);
-                TW.Close();
-                return newUC;
+                using (TextReader TW = new StreamReader(fileName))
+                {
+                    ZENTEFENColor newUC = (ZENTEFENColor)XS.Deserialize(TW);
+                    return newUC;
+                }
             }
             return null;
         }
