@@ -43,6 +43,13 @@ public class UiContainerTests
 		return c.HoverUi(new tpos(riga, colonna).pos(M, M) + new Size(5, 10));
 	}
 
+	// Il timer che fa lampeggiare il cursore del box gira ancora.
+	static bool Lampeggia(Ui ui)
+	{
+		Timer t = (Timer)typeof(Ui).GetField("cursor_timer", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(ui);
+		return t != null && t.Enabled;
+	}
+
 	[Fact]
 	public void Richiesta_DisegnataSuUnForm_IlClicDaITastiDelBoxInCima()
 	{
@@ -117,9 +124,13 @@ public class UiContainerTests
 		Assert.Equal("a~", c.Testo());
 
 		c.save_screen();
-		Richiesta("3|1|1|5|0000|0|0||0|0|5||1||0", "d");
+		Richiesta("3|1|1|5|0000|0|0||6|0|5||1||2", "d");
+		Disegna();
+		Ui d = Box(3, 1);
+		Assert.True(Lampeggia(d));
 		c.ClearUi();
 		Assert.Equal("a~", c.Testo());
+		Assert.False(Lampeggia(d));
 
 		c.Off();
 		Assert.Equal("", c.Testo());

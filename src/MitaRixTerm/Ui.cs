@@ -243,6 +243,7 @@ namespace MitaRixTerm {
                 }
             }
             foreach (Ui myb in buff) {
+                myb.FermaCursore();
                 Uis.Remove(myb);
             }
         }
@@ -253,6 +254,7 @@ namespace MitaRixTerm {
                 buff.Add(myb);
             }
             foreach (Ui myb in buff) {
+                myb.FermaCursore();
                 Uis.Remove(myb);
             }
         }
@@ -328,6 +330,7 @@ namespace MitaRixTerm {
                     if (righe > 0) {
                         // With riga_fin=20 and righe=2, rows 19 and 20 are removed.
                         if (Uis[i].tp.riga >= riga_fin - righe + 1 && Uis[i].tp.riga <= riga_fin) {
+                            Uis[i].FermaCursore();
                             Uis.RemoveAt(i);
                             continue;
                         }
@@ -335,6 +338,7 @@ namespace MitaRixTerm {
                     else {
                         // With riga_ini=5 and righe=-2, rows 5 and 6 are removed.
                         if (Uis[i].tp.riga >= riga_ini && Uis[i].tp.riga <= riga_ini - righe - 1) {
+                            Uis[i].FermaCursore();
                             Uis.RemoveAt(i);
                             continue;
                         }
@@ -366,6 +370,7 @@ namespace MitaRixTerm {
                     // The range covers righe rows starting at riga_ini, inclusive. A righe of 0 or
                     // less removes nothing.
                     if (Uis[i].tp.riga >= riga_ini && Uis[i].tp.riga <= riga_ini + righe - 1) {
+                        Uis[i].FermaCursore();
                         Uis.RemoveAt(i);
                     }
                 }
@@ -424,6 +429,7 @@ namespace MitaRixTerm {
                     (Uis[i].righe == righe) &&
                     (Uis[i].colonne == colonne)
                     ) {
+                    Uis[i].FermaCursore();
                     Uis.RemoveAt(i);
                 }
             }
@@ -594,8 +600,11 @@ namespace MitaRixTerm {
             Tbox = new Rectangle(0, 0, 0, 0);
             p_etich = tp.pos(marg_O, marg_V);
             p_testo = tp.pos(marg_O, marg_V);
-            // These are allocated again on each update, and the previous brushes and fonts are not
-            // disposed here.
+            // These are allocated again on each update, so the previous ones are disposed first.
+            if (FontTesto != null) {
+                BrushSfondo.Dispose(); BrushBordo.Dispose(); BrushTesto.Dispose(); FontTesto.Dispose();
+                formato_testo.Dispose(); formato_etichetta.Dispose();
+            }
             BrushSfondo = new SolidBrush(this.colore_sfondo);
             BrushBordo = new SolidBrush(this.colore_bordo);
             BrushTesto = new SolidBrush(colore_testo);
@@ -664,16 +673,17 @@ namespace MitaRixTerm {
 
             if (Selezionato) {
                 //bisogna tenerne conto nel calcolo del punto sinistro 
-                g.DrawRectangle(new Pen(Brushes.Magenta), Tbox);
+                g.DrawRectangle(Pens.Magenta, Tbox);
             }
             else {
-                g.DrawRectangle(new Pen(BrushBordo), Tbox);
+                using (Pen bordo = new Pen(BrushBordo))
+                    g.DrawRectangle(bordo, Tbox);
             }
             // Sets the single pixel just outside the top-left corner.
             g.FillRectangle(BrushBordo, Tbox.X - 1, Tbox.Y - 1, 1, 1);
 
             if (colore_bordo != colore_sfondo) {
-                Pen p = new Pen(Brushes.White);
+                Pen p = Pens.White;
                 g.DrawLine(p, Tbox.X, Tbox.Y + 1, Tbox.X + Tbox.Width - 1, Tbox.Y + 1);
                 g.DrawLine(p, Tbox.X + Tbox.Width - 1, Tbox.Y + 1, Tbox.X + Tbox.Width - 1, Tbox.Y + Tbox.Height - 1);
             }
@@ -700,7 +710,8 @@ namespace MitaRixTerm {
                         // Insert mode draws a bar before the cursor cell. Otherwise the whole cell
                         // is filled. cursor_offset is 1-based, and each cell is
                         // StringBoxWidth/colonne wide.
-                        g.DrawLine(new Pen(Brushes.Magenta, 2), new PointF(StringBoxX + StringBoxWidth / colonne * (cursor_offset - 1), StringBoxY), new PointF(StringBoxX + StringBoxWidth / colonne * (cursor_offset - 1), StringBoxY + StringBoxHeigth));
+                        using (Pen barra = new Pen(Brushes.Magenta, 2))
+                            g.DrawLine(barra, new PointF(StringBoxX + StringBoxWidth / colonne * (cursor_offset - 1), StringBoxY), new PointF(StringBoxX + StringBoxWidth / colonne * (cursor_offset - 1), StringBoxY + StringBoxHeigth));
                     }
                     else {
                         g.FillRectangle(Brushes.Magenta, StringBoxX + (cursor_offset - 1) * StringBoxWidth / colonne, StringBoxY - 1, StringBoxWidth / colonne + 1, StringBoxHeigth);
@@ -734,9 +745,17 @@ namespace MitaRixTerm {
                 }
             }
             else {
-                // Clearing the reference lets the timer start again if the box gets a cursor back.
-                if (cursor_timer != null) { cursor_timer.Stop(); cursor_timer = null; }
+                FermaCursore();
             }
+        }
+
+        /// <summary>
+        /// Stops and releases the cursor timer, when the box loses its cursor or leaves the
+        /// container. Clearing the reference lets the timer start again if the box is drawn with a
+        /// cursor later.
+        /// </summary>
+        internal void FermaCursore() {
+            if (cursor_timer != null) { cursor_timer.Dispose(); cursor_timer = null; }
         }
 
         private void cursor_timer_Tick(object sender, EventArgs e) {
