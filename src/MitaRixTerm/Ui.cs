@@ -166,37 +166,37 @@ namespace MitaRixTerm {
             int num_righe = Int32.Parse(par[3]);
             int num_colonne = Int32.Parse(par[4]);
             int BordoSuperiore, BordoDx, BordoInferiore, BordoSx;
-            int _int = Int32.Parse(par[5]); //LF_UI
-            string _str = _int.ToString("0000");
+            int codice = Int32.Parse(par[5]); //LF_UI
+            string bordi = codice.ToString("0000");
             // par[5] is formatted as four digits with leading zeros, and each digit is one border
             // width in pixels from 0 to 9. 1203 gives lower 1, right 2, upper 0, left 3. A value
             // above 9999 shifts the digits, and a negative value puts '-' in the first place.
-            BordoInferiore = (int)_str[0] - 48; //-48 to int
-            BordoDx = (int)_str[1] - 48;
-            BordoSuperiore = (int)_str[2] - 48;
-            BordoSx = (int)_str[3] - 48;
+            BordoInferiore = bordi[0] - 48; //-48 to int
+            BordoDx = bordi[1] - 48;
+            BordoSuperiore = bordi[2] - 48;
+            BordoSx = bordi[3] - 48;
             System.Drawing.Color ColoreBordo, ColoreSfondo;
             ColoreBordo = ColorFromPar(par[6]);
             ColoreSfondo = ColorFromPar(par[7]);
             // 'å' in the wire text stands for '&'.
             string Testo = par[8].Replace('å', '&'); //Non sostituisco il valore nel parametro ma creo un'altra stringa con la sostituzione
-            bool WordWrap = false, InputField = false;
-            _int = Int32.Parse(par[9]);
+            bool FontFisso = false, InputField = false;
+            codice = Int32.Parse(par[9]);
             stile_testo ftesto;
             ftesto = stile_testo.NORMALE;
             // Values 3 to 8 set the fixed-width font flag. Values 6 to 8 also make the box an
             // input field. Unknown values fall back to the plain variable font.
-            switch (_int) {
-                case 1: ftesto = stile_testo.GRASSETTO; WordWrap = false; break;
-                case 0: ftesto = stile_testo.NORMALE; WordWrap = false; break;
-                case 2: ftesto = stile_testo.CORSIVO; WordWrap = false; break;
-                case 3: ftesto = stile_testo.NORMALE; WordWrap = true; break;
-                case 4: ftesto = stile_testo.GRASSETTO; WordWrap = true; break;
-                case 5: ftesto = stile_testo.CORSIVO; WordWrap = true; break;
-                case 6: ftesto = stile_testo.NORMALE; WordWrap = true; InputField = true; break;
-                case 7: ftesto = stile_testo.GRASSETTO; WordWrap = true; InputField = true; break;
-                case 8: ftesto = stile_testo.CORSIVO; WordWrap = true; InputField = true; break;
-                default: ftesto = stile_testo.NORMALE; WordWrap = false; break;
+            switch (codice) {
+                case 1: ftesto = stile_testo.GRASSETTO; FontFisso = false; break;
+                case 0: ftesto = stile_testo.NORMALE; FontFisso = false; break;
+                case 2: ftesto = stile_testo.CORSIVO; FontFisso = false; break;
+                case 3: ftesto = stile_testo.NORMALE; FontFisso = true; break;
+                case 4: ftesto = stile_testo.GRASSETTO; FontFisso = true; break;
+                case 5: ftesto = stile_testo.CORSIVO; FontFisso = true; break;
+                case 6: ftesto = stile_testo.NORMALE; FontFisso = true; InputField = true; break;
+                case 7: ftesto = stile_testo.GRASSETTO; FontFisso = true; InputField = true; break;
+                case 8: ftesto = stile_testo.CORSIVO; FontFisso = true; InputField = true; break;
+                default: ftesto = stile_testo.NORMALE; FontFisso = false; break;
             }
             System.Drawing.Color ColoreTesto;
             ColoreTesto = ColorFromPar(par[10]);
@@ -210,7 +210,7 @@ namespace MitaRixTerm {
             int cursor_offset = Int32.Parse(par[15]);
             // Positional order matters. BordoDx goes to left_padding and BordoSx to right_padding
             // in newUi.
-            newUi(tp_iniziale, num_righe, num_colonne, BordoInferiore, BordoDx, BordoSuperiore, BordoSx, ColoreBordo, ColoreSfondo, Testo, WordWrap, ftesto, ColoreTesto, ATesto, Etichetta, AEtiche, RetKeys, cursor_offset, InputField, ZentefenSeq, marg_O, marg_V);
+            newUi(tp_iniziale, num_righe, num_colonne, BordoInferiore, BordoDx, BordoSuperiore, BordoSx, ColoreBordo, ColoreSfondo, Testo, FontFisso, ftesto, ColoreTesto, ATesto, Etichetta, AEtiche, RetKeys, cursor_offset, InputField, ZentefenSeq, marg_O, marg_V);
 
             On();
         }
@@ -543,29 +543,29 @@ namespace MitaRixTerm {
         public static void GeneralResize() {
             marg_O_box = tpos.L / 4;
             marg_V_box = tpos.A / 6;
-            float previousHeight = 10;
-            float curPixelWidthPerChar = FixTestStringSize.Width / 3;
+            float previousHeight = TestFontSize;
+            float curPixelWidthPerChar = FixTestStringSize.Width / testString.Length;
             var proposed3x80WidthFontSize = previousHeight * tpos.L / curPixelWidthPerChar;
 
-            float curPixelHeightPerChar = FixTestStringSize.Height / 1;
+            float curPixelHeightPerChar = FixTestStringSize.Height;
             var proposed3x80HeightFontSize = previousHeight * tpos.A / curPixelHeightPerChar;
 
             fixFontSize = (proposed3x80WidthFontSize < proposed3x80HeightFontSize) ? proposed3x80WidthFontSize : proposed3x80HeightFontSize;
             fixFontSize *= 0.9F;
 
-            curPixelWidthPerChar = VarTestStringSize.Width / 3;
+            curPixelWidthPerChar = VarTestStringSize.Width / testString.Length;
             var proposed3x80WidthvarFontSize = previousHeight * tpos.L / curPixelWidthPerChar;
 
-            curPixelHeightPerChar = VarTestStringSize.Height / 1;
+            curPixelHeightPerChar = VarTestStringSize.Height;
             var proposed3x80HeightvarFontSize = previousHeight * tpos.A / curPixelHeightPerChar;
 
             varFontSize = (proposed3x80WidthvarFontSize < proposed3x80HeightvarFontSize) ? proposed3x80WidthvarFontSize : proposed3x80HeightvarFontSize;
             varFontSize *= 0.85F; //in local è minore il differenziale
             // A size of zero would make the Font constructor throw.
             if (varFontSize == 0)
-                varFontSize = (float)0.01;
+                varFontSize = 0.01F;
             if (fixFontSize == 0)
-                fixFontSize = (float)0.01;
+                fixFontSize = 0.01F;
             labelFont = new Font(labelFontName, varFontSize * 0.62F, FontStyle.Regular);
         }
 
