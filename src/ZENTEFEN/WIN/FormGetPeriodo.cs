@@ -78,7 +78,7 @@ namespace ZENTEFEN.WIN
 			InitializeComponent();
 			// These handlers are added before the Value assignments below so DataSelez and the
 			// buttons follow setupDate. Being first, they update DataSelez before
-			// dtm2_ValueChanged reloads the list from DtInizio.
+			// dtm_ValueChangedCombo reloads the list from DtInizio.
 			this.dtmPers.ValueChanged+=new EventHandler(dtm_ValueChanged);
 			this.dtmEnd.ValueChanged+=new EventHandler(dtm_ValueChanged);
 			tp=_tp;
@@ -110,11 +110,11 @@ namespace ZENTEFEN.WIN
 			btnOk.BackColor = uc.SfondoPulsante.Colore;
 			// Added after the initial Value assignments; the list is loaded explicitly once the
 			// callback is set.
-			this.dtmPers.ValueChanged+=new EventHandler(dtm2_ValueChanged);
-            this.dtmEnd.ValueChanged+=new EventHandler(dtm2_ValueChanged);
+			this.dtmPers.ValueChanged+=new EventHandler(dtm_ValueChangedCombo);
+            this.dtmEnd.ValueChanged+=new EventHandler(dtm_ValueChangedCombo);
 		}
 
-		private void dtm2_ValueChanged(object sender, EventArgs e)
+		private void dtm_ValueChangedCombo(object sender, EventArgs e)
 		{
 			aggiornaCombo();
 		}
@@ -181,7 +181,6 @@ namespace ZENTEFEN.WIN
 				rdbMonth[i].Text = monthName[i];
 				rdbMonth[i].TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
 				rdbMonth[i].UseVisualStyleBackColor = true;
-				rdbMonth[i].TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
 				rdbMonth[i].CheckedChanged += new EventHandler(rdbMonth_CheckedChanged);
 			}
 			for (int i=0,j=0;i<4 && j<12; i++)
@@ -210,7 +209,6 @@ namespace ZENTEFEN.WIN
 				rdbYear[i].Text = (i+DateTime.Now.Year-5).ToString();
 				rdbYear[i].TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
 				rdbYear[i].UseVisualStyleBackColor = true;
-				rdbYear[i].TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
 				rdbYear[i].CheckedChanged += new EventHandler(rdbYear_CheckedChanged);
 			}
 		}
@@ -267,9 +265,9 @@ namespace ZENTEFEN.WIN
 				try
 				{
 					if (this.dtmEnd.BackColor==color_sel)
-						this.dtmEnd.Value = new DateTime(this.dtmEnd.Value.Year,Convert.ToInt32(this.getSelected(rdbMonth)+1),DataSelez.Periodo==GesData.periodi.mensile?1:this.dtmEnd.Value.Day);
+						this.dtmEnd.Value = new DateTime(this.dtmEnd.Value.Year,this.getSelected(rdbMonth)+1,DataSelez.Periodo==GesData.periodi.mensile?1:this.dtmEnd.Value.Day);
 					else
-						this.dtmPers.Value = new DateTime(this.dtmPers.Value.Year,Convert.ToInt32(this.getSelected(rdbMonth)+1),DataSelez.Periodo==GesData.periodi.mensile?1:this.dtmPers.Value.Day);
+						this.dtmPers.Value = new DateTime(this.dtmPers.Value.Year,this.getSelected(rdbMonth)+1,DataSelez.Periodo==GesData.periodi.mensile?1:this.dtmPers.Value.Day);
 				}
 				catch
 				{
@@ -294,9 +292,9 @@ namespace ZENTEFEN.WIN
 				try
 				{
 					if (this.dtmEnd.BackColor==color_sel)
-						this.dtmEnd.Value = new DateTime(Convert.ToInt32(Convert.ToInt32(rdb.Text)),this.dtmEnd.Value.Month,this.dtmEnd.Value.Day);
+						this.dtmEnd.Value = new DateTime(Convert.ToInt32(rdb.Text),this.dtmEnd.Value.Month,this.dtmEnd.Value.Day);
 					else
-						this.dtmPers.Value = new DateTime(Convert.ToInt32(Convert.ToInt32(rdb.Text)),this.dtmPers.Value.Month,this.dtmPers.Value.Day);
+						this.dtmPers.Value = new DateTime(Convert.ToInt32(rdb.Text),this.dtmPers.Value.Month,this.dtmPers.Value.Day);
 				}
 				catch
 				{
