@@ -201,7 +201,7 @@ namespace ZENTEFEN {
 
     public static Font ScalaFont(Font src, Size standard, Size current) {
       float rapp = ((float)standard.Width / current.Width);
-      return new Font(src.FontFamily, ((float)src.Size / rapp), src.Style);
+      return new Font(src.FontFamily, src.Size / rapp, src.Style);
     }
 
     public static ArrayList CaricaAnno() {
@@ -233,8 +233,7 @@ namespace ZENTEFEN {
         Stream inStream = new MemoryStream();
         inputBmp.Save(inStream, destFormat);
         inStream.Position = 0;
-        Bitmap bmp = new Bitmap(inStream);
-        return bmp;
+        return new Bitmap(inStream);
       }
     }
   }

@@ -136,10 +136,9 @@ namespace ZENTEFEN.WIN
             if (File.Exists(fileName))
             {
                 XmlSerializer XS = new XmlSerializer(typeof(ZENTEFEN.WIN.ZENTEFENColors));
-                using (TextReader TW = new StreamReader(fileName))
+                using (TextReader TR = new StreamReader(fileName))
                 {
-                    ZENTEFENColors newCLs = (ZENTEFENColors)XS.Deserialize(TW);
-                    return newCLs;
+                    return (ZENTEFENColors)XS.Deserialize(TR);
                 }
             }
             return null;
@@ -221,10 +220,9 @@ namespace ZENTEFEN.WIN
             if (File.Exists(fileName))
             {
                 XmlSerializer XS = new XmlSerializer(typeof(ZENTEFEN.WIN.ZENTEFENColor));
-                using (TextReader TW = new StreamReader(fileName))
+                using (TextReader TR = new StreamReader(fileName))
                 {
-                    ZENTEFENColor newUC = (ZENTEFENColor)XS.Deserialize(TW);
-                    return newUC;
+                    return (ZENTEFENColor)XS.Deserialize(TR);
                 }
             }
             return null;
