@@ -41,8 +41,8 @@ namespace ZENTEFEN.WIN
 			List<DataGridViewRow> lstToRemove = new List<DataGridViewRow>();
 			foreach (DataGridViewRow r in lstOrigRow)
 			{
-				// The removed rows are those no longer in the grid, wherever a sort has moved them.
-				if (!Rows.Contains(r)) lstToRemove.Add(r);
+				// The removed rows are those the grid has let go of, wherever a sort has moved them.
+				if (r.DataGridView != this) lstToRemove.Add(r);
 			}
 			foreach (DataGridViewRow r in lstToRemove)
 			{
